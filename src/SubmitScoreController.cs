@@ -26,7 +26,7 @@ public class SubmitScoreController : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-
+		score = PlayerPrefs.GetInt("score");
 	}
 
 	// Update is called once per frame
