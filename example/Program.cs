@@ -18,48 +18,46 @@ public static class Program
         Engine.LoadScene("Title");
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            Console.WriteLine(Command(line));
+    }
+
+    // Runs one command and tells what a player would see after it.
+    public static string Command(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return Status();
+        if (words[0] == "click")
         {
-            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0)
-                continue;
-            if (words[0] == "click")
-            {
-                var script = (MonoBehaviour)Object.FindObjectOfType<TitleMenu>() ?? Object.FindObjectOfType<SubmitScoreController>();
-                var method = script?.GetType().GetMethod(words.ElementAtOrDefault(1) ?? "");
-                if (method == null)
-                {
-                    Console.WriteLine("nothing to click: " + line);
-                    continue;
-                }
-                method.Invoke(script, null);
-                Engine.Step();
-            }
-            else if (words[0] == "type")
-            {
-                SubmitScoreController submit = Object.FindObjectOfType<SubmitScoreController>();
-                if (submit != null)
-                    submit.PlayerName = line.Substring(5);
-            }
-            else if (int.TryParse(words[0], out int frames))
-            {
-                foreach (string word in words.Skip(1))
-                {
-                    string[] axis = word.Split('=');
-                    if (axis.Length == 2)
-                        Input.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
-                    else
-                        Input.SetButton(word, true);
-                }
-                Engine.Step(frames);
-                Input.Clear();
-            }
-            else
-            {
-                Console.WriteLine("unknown command: " + line);
-                continue;
-            }
-            Console.WriteLine(Status());
+            var script = (MonoBehaviour)Object.FindObjectOfType<TitleMenu>() ?? Object.FindObjectOfType<SubmitScoreController>();
+            var method = script?.GetType().GetMethod(words.ElementAtOrDefault(1) ?? "");
+            if (method == null)
+                return "nothing to click: " + line;
+            method.Invoke(script, null);
+            Engine.Step();
         }
+        else if (words[0] == "type")
+        {
+            SubmitScoreController submit = Object.FindObjectOfType<SubmitScoreController>();
+            if (submit != null)
+                submit.PlayerName = line.Substring(5);
+        }
+        else if (int.TryParse(words[0], out int frames))
+        {
+            foreach (string word in words.Skip(1))
+            {
+                string[] axis = word.Split('=');
+                if (axis.Length == 2)
+                    Input.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+                else
+                    Input.SetButton(word, true);
+            }
+            Engine.Step(frames);
+            Input.Clear();
+        }
+        else
+            return "unknown command: " + line;
+        return Status();
     }
 
     static string Shown(GameObject go) => go.activeSelf ? "shown" : "hidden";
