@@ -155,13 +155,15 @@ public class GameTests
     {
         Play.Scene("Game");
         Play.Spawn<Bombinos>(Play.Board.enemyBombino, 9.4f, 2.8f);
+        Play.Tile(10, 3).GetComponent<GroundTile>().life = 1;
         Run("1");
         Run("1 Attack");
         Run("100");
         Assert.Equal(3, Play.Player.GetLife());
         Run("30");
         Assert.Equal(2.5f, Play.Player.GetLife());
-        Assert.Equal(2, Play.Tile(10, 3).GetComponent<GroundTile>().life);
+        Assert.Equal(2, Play.Tile(9, 3).GetComponent<GroundTile>().life);
+        Assert.Null(Play.Tile(10, 3));
         Run("60");
         Assert.Equal(0, Play.Count("Enemy", "Bombinos"));
     }
