@@ -40,7 +40,7 @@ public static class Program
         {
             SubmitScoreController submit = Object.FindObjectOfType<SubmitScoreController>();
             if (submit != null)
-                submit.PlayerName = line.Substring(5);
+                submit.PlayerName = line.Length > 5 ? line.Substring(5) : "";
         }
         else if (int.TryParse(words[0], out int frames))
         {
