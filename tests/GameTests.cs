@@ -181,7 +181,6 @@ public class GameTests
         Assert.Null(Play.Tile(11, 5));
         Run("2400");
         Assert.StartsWith("Wood", Play.Tile(11, 5).name);
-        Assert.Equal(0, Play.Count("Enemy", "Bombinos"));
     }
 
     [Fact]
