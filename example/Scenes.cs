@@ -102,14 +102,13 @@ public static class Scenes
         hud.hearts = new[] { Make("Heart1", parent: hud.transform).AddComponent<Image>(), Make("Heart2", parent: hud.transform).AddComponent<Image>(), Make("Heart3", parent: hud.transform).AddComponent<Image>() };
         hud.goldsText = Label("Golds", hud.transform, "0");
 
-        // The slash comes before the player, so its Update runs first in a frame.
-        GameObject slash = Make("Slash", "Attack", 0.8f);
-        slash.AddComponent<Animator>().states["Attack"] = ("Slash", 0.3f);
-        Slash slashScript = slash.AddComponent<Slash>();
         GameObject player = Make("Player", "Player", 0.5f, x: 8.5f, y: 2.8f);
         player.AddComponent<Rigidbody2D>();
         player.AddComponent<Animator>();
         Player script = player.AddComponent<Player>();
+        GameObject slash = Make("Slash", "Attack", 0.8f);
+        slash.AddComponent<Animator>().states["Attack"] = ("Slash", 0.3f);
+        Slash slashScript = slash.AddComponent<Slash>();
         script.AttackSlash = slashScript;
         script.fallCollision = Make("FallCollision", parent: player.transform, y: -0.35f);
         script.fallCollision.AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.1f);

@@ -152,6 +152,11 @@ public class Minouche : Enemy {
 		knockbackDirection *= reduceknockbackVector;
 
 		transform.position = targetPos;
+
+		if (DetectFall(fallCollisionBox2D))
+		{
+			animator.SetTrigger("fall");
+		}
 	}
 
 	protected void UpdateMove()
@@ -167,8 +172,20 @@ public class Minouche : Enemy {
 		Vector2 newDir = fallCollisionBox2D.bounds.center + new Vector3(direction.x*5, direction.y * 5, 0);
 		Vector2 targetPos = currentPos + new Vector2(direction.x, direction.y) * Time.deltaTime * GameManager.instance.universalSpeed;
 
-		transform.position = targetPos;
-		UpdateSortingLayer();
+		// A hole five steps ahead forces a new direction next frame instead of the step.
+		if (CanFall(newDir))
+		{
+			directionTime = -1;
+		}
+		else
+		{
+			transform.position = targetPos;
+			UpdateSortingLayer();
+		}
+		if (DetectFall(fallCollisionBox2D))
+		{
+			animator.SetTrigger("fall");
+		}
 
 		// Leaving the play area forces a new direction next frame, so the enemy doesn't keep
 		// walking out.

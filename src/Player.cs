@@ -147,6 +147,12 @@ public class Player : MovingObject
 				dashTime = startDashTime;
 				animator.SetBool("dash", false);
 				onDash = false;
+
+				if (DetectFall(fallCollisionBox2D))
+				{
+					SoundManager.instance.RandomizeSfx(soundFall);
+					animator.SetTrigger("fall");
+				}
 			}
 
 			// The attack state lasts until the Slash turns itself off at the end of its animation.
@@ -365,7 +371,11 @@ public class Player : MovingObject
 						Minouche minouche = other.GetComponent<Minouche>();
 						Vector2 direction = new Vector2(other.transform.position.x - transform.position.x, other.transform.position.y - transform.position.y);
 						direction.Normalize();
-						minouche.SetKnockback(direction);
+						// A Barilabomb has no knockback.
+						if (minouche != null)
+						{
+							minouche.SetKnockback(direction);
+						}
 					}
 				}
 				else if (invincibilityTimeLeft <= 0  && !enemy.IsFall)
@@ -472,7 +482,8 @@ public class Player : MovingObject
 		}
 		else
 		{
-
+			// The fall stops here, so DieByFall and the game over run once.
+			startFalling = false;
 		}
 
 		UpdateSortingLayer();

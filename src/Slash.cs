@@ -65,6 +65,7 @@ public class Slash : MonoBehaviour
 			{
 				active = false;
 				this.enabled = false;
+				isAttacking = false;
 			}
 		}
 	}

@@ -21,8 +21,8 @@ public class Tuto : MonoBehaviour
     void Update()
     {
         if(paused){
-            // GetButton is true while held, so this fires every frame until the overlay closes.
-            if (Input.GetButton("Attack"))
+            // Only a fresh press closes the overlay; an Attack still held from before doesn't.
+            if (Input.GetButtonDown("Attack"))
             {
                 Time.timeScale = 1;
                 GetComponent<Image>().enabled = false;

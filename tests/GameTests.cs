@@ -111,12 +111,16 @@ public class GameTests
     {
         Play.Scene("Game");
         Bombinos enemy = Play.Spawn<Bombinos>(Play.Board.enemyBombino, 9.4f, 2.8f);
+        Barilabomb barilabomb = Play.Spawn<Barilabomb>(Play.Board.enemyBarilabomb, 10, 2.8f);
         Run("1");
         Run("1 Attack");
         Run("30");
         Run("1 Horizontal=1 Dash");
-        Run("15");
+        Run("30");
         Assert.True(enemy.IsDead && enemy.transform.position.x > 10.5f);
+        Run("1 Horizontal=1 Dash");
+        Run("15");
+        Assert.True(barilabomb.IsDead && barilabomb.transform.position.x == 10);
         Assert.Equal(3, Play.Player.GetLife());
     }
 
@@ -224,11 +228,16 @@ public class GameTests
     {
         Play.Scene("Game");
         Play.Spawn<Bombinos>(Play.Board.enemyBombino, 20, 3);
+        Play.Spawn<Minouche>(Play.Board.enemyMinouche, 20, 3);
         Run("100 Vertical=-1");
         Run("120");
         Assert.Equal(2, Play.Player.GetLife());
         Assert.Equal(new Vector2(8.5f, 2.8f), (Vector2)Position);
-        Assert.Equal(0, Play.Count("Enemy", "Bombinos"));
+        Assert.Equal(0, Play.Count("Enemy", "Bombinos") + Play.Count("Enemy", "Minouche"));
+        Play.Player.UpdateLife(-1, false);
+        Run("100 Vertical=-1");
+        Run("60");
+        Assert.Equal(0, Play.Player.GetLife());
     }
 
     [Fact]
