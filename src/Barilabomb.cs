@@ -106,7 +106,7 @@ public class Barilabomb : Enemy {
         yield return new WaitForSeconds(0.2f);
         // The shot spawns 0.2 units above the enemy's position, after a 0.2 s wait that lets the
         // shoot animation start.
-        GameObject instance = Instantiate(cannonball, new Vector3(transform.position.x, transform.position.y + 0.2f, 0.0f), Quaternion.identity) as GameObject;
+        Instantiate(cannonball, new Vector3(transform.position.x, transform.position.y + 0.2f, 0.0f), Quaternion.identity);
         yield return null;
     }
 
@@ -132,7 +132,7 @@ public class Barilabomb : Enemy {
         if (!fall) {
             SoundManager.instance.RandomizeSfx(soundExplode);
 
-            GameObject explosion = Instantiate(ExplosionWhenDie, new Vector3(transform.position.x, transform.position.y + 0.7f, 0.0f), Quaternion.identity) as GameObject;
+            GameObject explosion = Instantiate(ExplosionWhenDie, new Vector3(transform.position.x, transform.position.y + 0.7f, 0.0f), Quaternion.identity);
             // Parenting the explosion means it is destroyed along with this object.
             explosion.transform.SetParent(transform);
             spriteRenderer.enabled = false;

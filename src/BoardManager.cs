@@ -105,11 +105,11 @@ public class BoardManager : MonoBehaviour
                 // Cells outside the protected centre have a 3% chance of staying a hole; one such
                 // hole in five gets a hammer tile instead.
                 if (spawnPrincipal || (x >= 6 && x <= 11 & y>=1 && y<=6) || Random.value < 0.97) {
-                    GameObject instance = Instantiate(t, new Vector3(x, y, 0f), Quaternion.identity) as GameObject;
+                    GameObject instance = Instantiate(t, new Vector3(x, y, 0f), Quaternion.identity);
                     instance.transform.SetParent(boardHolder);
                 } else {
                     if (Random.value < 0.2f) {
-                        GameObject instance = Instantiate(hammerTile, new Vector3(x, y, 0f), Quaternion.identity) as GameObject;
+                        GameObject instance = Instantiate(hammerTile, new Vector3(x, y, 0f), Quaternion.identity);
                         instance.transform.SetParent(boardHolder);
                     }
                 }
@@ -159,7 +159,7 @@ public class BoardManager : MonoBehaviour
         // The hammer tile reappears after a random delay of 0 to 40 s.
         yield return new WaitForSeconds(Random.value * 40);
 
-        GameObject instance = Instantiate(hammerTile, new Vector3(pos.x, pos.y, 0.0f), Quaternion.identity) as GameObject;
+        Instantiate(hammerTile, new Vector3(pos.x, pos.y, 0.0f), Quaternion.identity);
 
         yield return null;
     }

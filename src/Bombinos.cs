@@ -102,7 +102,7 @@ public class Bombinos : Enemy {
 			knockbackDirection.x = 0;
 		}
 
-		Vector2 newPosition = position + new Vector2 (knockbackDirection.x, knockbackDirection.y) * Time.deltaTime * GameManager.instance.universalSpeed;
+		Vector2 newPosition = position + knockbackDirection * Time.deltaTime * GameManager.instance.universalSpeed;
 		// The speed decays by 0.6 each frame, so after 3 frames it is at about 22% of the start.
 		knockbackDirection *= reduceknockbackVector;
 		transform.position = newPosition;
@@ -124,7 +124,7 @@ public class Bombinos : Enemy {
 		if (CanFall(detectFall)) {
 			directionTime = -15;
 		} else {
-			Vector2 newPosition = position + new Vector2 (direction.x, direction.y) * Time.deltaTime * GameManager.instance.universalSpeed;
+			Vector2 newPosition = position + direction * Time.deltaTime * GameManager.instance.universalSpeed;
 			transform.position = newPosition;
 			UpdateSortingLayer ();
 		}
@@ -173,7 +173,7 @@ public class Bombinos : Enemy {
         if (!fall) {
             SoundManager.instance.RandomizeSfx(soundExplode);
 
-            GameObject explosion = Instantiate(ExplosionWhenDie, new Vector3(transform.position.x, transform.position.y + 0.7f, 0.0f), Quaternion.identity) as GameObject;
+            GameObject explosion = Instantiate(ExplosionWhenDie, new Vector3(transform.position.x, transform.position.y + 0.7f, 0.0f), Quaternion.identity);
             explosion.transform.SetParent(transform);
             spriteRenderer.enabled = false;
 

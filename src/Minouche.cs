@@ -146,7 +146,7 @@ public class Minouche : Enemy {
 			knockbackDirection.x = 0;
 		}
 		
-		Vector2 targetPos = currentPos + new Vector2(knockbackDirection.x, knockbackDirection.y) * Time.deltaTime * GameManager.instance.universalSpeed;
+		Vector2 targetPos = currentPos + knockbackDirection * Time.deltaTime * GameManager.instance.universalSpeed;
 
 
 		knockbackDirection *= reduceknockbackVector;
@@ -170,7 +170,7 @@ public class Minouche : Enemy {
 		}
 
 		Vector2 newDir = fallCollisionBox2D.bounds.center + new Vector3(direction.x*5, direction.y * 5, 0);
-		Vector2 targetPos = currentPos + new Vector2(direction.x, direction.y) * Time.deltaTime * GameManager.instance.universalSpeed;
+		Vector2 targetPos = currentPos + direction * Time.deltaTime * GameManager.instance.universalSpeed;
 
 		// A hole five steps ahead forces a new direction next frame instead of the step.
 		if (CanFall(newDir))

@@ -308,7 +308,7 @@ public class Player : MovingObject
 
 
 		Vector2 currentPos = transform.position;
-		Vector2 targetPos = currentPos + new Vector2(xDir, yDir) * Time.deltaTime * GameManager.instance.universalSpeed; ;
+		Vector2 targetPos = currentPos + new Vector2(xDir, yDir) * Time.deltaTime * GameManager.instance.universalSpeed;
 
 
 		transform.position = targetPos;

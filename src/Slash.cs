@@ -74,7 +74,7 @@ public class Slash : MonoBehaviour
 	{
 		yield return new WaitForSeconds(attackDuration);
 		 active = false;
-		 this.enabled = false; ;
+		 this.enabled = false;
 	}
 
 	public void Flip(Vector2 pos)
