@@ -149,8 +149,8 @@ public class Barilabomb : Enemy {
             if (grounds != null) {
                 foreach (GameObject ground in grounds) {
                     if (ground != null) {
-                        GroundTile wt = ground.GetComponent<GroundTile>();
-                        wt.UpdateDamage(2);
+                        GroundTile groundTile = ground.GetComponent<GroundTile>();
+                        groundTile.UpdateDamage(2);
                     }
                 }
             }

@@ -120,8 +120,8 @@ public class Bombinos : Enemy {
 		}
 		// The check point is 5 steps ahead of the fall box; if there is a hole there,
 		// directionTime -15 forces a new direction on the next frame instead of moving.
-		Vector2 detectFall = fallCollisionBox2D.bounds.center + new Vector3(direction.x*5, direction.y*5, 0);
-		if (CanFall(detectFall)) {
+		Vector2 lookAhead = fallCollisionBox2D.bounds.center + new Vector3(direction.x*5, direction.y*5, 0);
+		if (CanFall(lookAhead)) {
 			directionTime = -15;
 		} else {
 			Vector2 newPosition = position + direction * Time.deltaTime * GameManager.instance.universalSpeed;
@@ -189,8 +189,8 @@ public class Bombinos : Enemy {
             if (grounds != null) {
                 foreach (GameObject ground in grounds) {
                     if (ground != null) {
-                        GroundTile wt = ground.GetComponent<GroundTile>();
-                        wt.UpdateDamage(1);
+                        GroundTile groundTile = ground.GetComponent<GroundTile>();
+                        groundTile.UpdateDamage(1);
                     }
                 }
             }

@@ -169,11 +169,11 @@ public class Minouche : Enemy {
 			direction.y = 0;
 		}
 
-		Vector2 newDir = fallCollisionBox2D.bounds.center + new Vector3(direction.x*5, direction.y * 5, 0);
+		Vector2 lookAhead = fallCollisionBox2D.bounds.center + new Vector3(direction.x*5, direction.y * 5, 0);
 		Vector2 targetPos = currentPos + direction * Time.deltaTime * GameManager.instance.universalSpeed;
 
 		// A hole five steps ahead forces a new direction next frame instead of the step.
-		if (CanFall(newDir))
+		if (CanFall(lookAhead))
 		{
 			directionTime = -1;
 		}
@@ -265,14 +265,14 @@ public class Minouche : Enemy {
 
 			spriteRenderer.enabled = false;
 
-		GameObject theBall = GameObject.FindGameObjectWithTag("Player");
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
 		Bounds explosionBounds = GetComponent<Collider2D>().bounds;
 		// The hit area reaches 1.1 units past the collider, so the player can be hurt without
 		// touching it.
 		explosionBounds.Expand(1.1f);
-		if (theBall && explosionBounds.Intersects(theBall.GetComponent<Collider2D>().bounds))
+		if (player && explosionBounds.Intersects(player.GetComponent<Collider2D>().bounds))
 		{
-			theBall.GetComponent<Player>().Hit(0.5f, transform.position);
+			player.GetComponent<Player>().Hit(0.5f, transform.position);
 		}
 
 

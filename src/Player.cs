@@ -300,8 +300,8 @@ public class Player : MovingObject
 
 		// Looks five steps ahead; if there is void there, speed is halved so the player slows down
 		// near an edge.
-		Vector2 newDir = fallCollisionBox2D.bounds.center + new Vector3(xDir * 5, yDir * 5, 0);
-		if (CanFall(newDir))
+		Vector2 lookAhead = fallCollisionBox2D.bounds.center + new Vector3(xDir * 5, yDir * 5, 0);
+		if (CanFall(lookAhead))
 		{
 			speed *= 0.5f;
 		}
